@@ -5,8 +5,8 @@ using SOLNOTEC.BaseClass;
 namespace SOLNOTEC.Devices
 {
     /// <summary>
-    /// One zone of the controller. State changes and Owner.query run under Owner._lockQueued. When
-    /// query returns false, the caller starts the queue after releasing the lock.
+    /// One zone of the controller. State changes and Owner.SetShow run under Owner.needLock. When
+    /// SetShow returns false, the caller calls Owner.NeedsClean after releasing the lock.
     /// </summary>
     public class BraderixZone : SOLNOTECLightDevice
     {
@@ -161,13 +161,13 @@ namespace SOLNOTEC.Devices
             if (onConsole != null) onConsole($"BRADERIX/Zone/setOn for {ID}");
 
             bool queued;
-            // State and query are updated together under the owner's lock. startQueue runs outside
-            // it.
-            lock(Owner._lockQueued)
+            // State and SetShow are updated together under the owner's lock. NeedsClean runs
+            // outside it.
+            lock(Owner.needLock)
             {
                 queued = setOn(_level);
             }
-            if(!queued) Owner.startQueue();
+            if(!queued) Owner.NeedsClean();
         }
 
         public override void setOff()
@@ -176,7 +176,7 @@ namespace SOLNOTEC.Devices
 
             bool queued;
 
-            lock(Owner._lockQueued)
+            lock(Owner.needLock)
             {
 
                 // The off show has all-zero colors, so it is queued at level 1. _level is not
@@ -184,10 +184,10 @@ namespace SOLNOTEC.Devices
                 isOn = false;
                 I = 0;
                 Pattern = BraderixShow.typeOff;
-                queued = Owner.query(BraderixShow.off(), Zone, 1);
+                queued = Owner.SetShow(BraderixShow.off(), Zone, 1);
             }
 
-            if (!queued) Owner.startQueue();
+            if (!queued) Owner.NeedsClean();
         }
 
         public void setToggle()
@@ -219,12 +219,12 @@ namespace SOLNOTEC.Devices
             }
 
             bool queued;
-            lock(Owner._lockQueued)
+            lock(Owner.needLock)
             {
                 queued = setOn(level);
             }
 
-            if (!queued) Owner.startQueue();
+            if (!queued) Owner.NeedsClean();
         }
 
         public override void setH()
@@ -276,7 +276,7 @@ namespace SOLNOTEC.Devices
 
         /// <summary>
         /// Replaces the show, refreshes H/S from its first color and turns on at the last level.
-        /// maybe is passed through from Owner.query.
+        /// maybe is passed through from Owner.SetShow.
         /// </summary>
         internal bool setOn(BraderixShow show, out bool maybe)
         {
@@ -305,7 +305,7 @@ namespace SOLNOTEC.Devices
             I = _level;
             // Matches what updateDetails later compares against typeOff.
             Pattern = Show.Type;
-            return Owner.query(Show, Zone, _level, out maybe);
+            return Owner.SetShow(Show, Zone, _level, out maybe);
         }
 
         /// <summary>
@@ -337,10 +337,10 @@ namespace SOLNOTEC.Devices
                 }
             }
 
-            // Starts as true so the stays-off branch never starts the queue.
+            // Starts as true so the stays-off branch never calls NeedsClean.
             bool queued = true;
 
-            lock (Owner._lockQueued)
+            lock (Owner.needLock)
             {
                 Mode = SOLNOTECLightMode.hsv;
                 H = h;
@@ -371,7 +371,7 @@ namespace SOLNOTEC.Devices
                 }
             }
 
-            if (!queued) Owner.startQueue();
+            if (!queued) Owner.NeedsClean();
         }
 
         private void T(double level)

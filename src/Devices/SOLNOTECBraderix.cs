@@ -289,7 +289,7 @@ namespace SOLNOTEC.Devices {
 				}
 				
 				// Called outside listsLock. firstValue and name may be null here.
-				czone.Update(oid, name?.Trim());
+				czone.updateDetails(oid, name?.Trim());
 			}
 
 			// Patterns are built from the catalogue only once, after the first array response, so
@@ -383,10 +383,10 @@ namespace SOLNOTEC.Devices {
 				lock (needLock) {
 					foreach (var ozone in Zones) {
 						var device = ozone.ToString();
-						// success sits on the right of && so Update still runs for each zone after
+						// success sits on the right of && so setOn still runs for each zone after
 						// a failure. A zone with no answer stops the loop, and the remaining zones
 						// keep their old show.
-						success = ozone.Update(pattern.Show, out var answered) && success;
+						success = ozone.setOn(pattern.Show, out var answered) && success;
 						if (ozone.ToString() != device) add.Add(ozone);
 						if (!answered) break;
 					}

@@ -97,7 +97,7 @@ namespace SOLNOTEC.License
             // Type names are tried in order, and the first match wins.
             foreach (string type in new string[] { SOLNOTECLicensePaths.cTypeNVX, SOLNOTECLicensePaths.cTypeNVXS })
             {
-                m = Regex.Match(list ?? string.Empty, Regex.Escape(type) + @"\s+-\s+([0-9]+)\.([0-9]+)\.([0-9]+)");
+                m = Regex.Match(list ?? string.Empty, Regex.Escape(type) + @"\s+-\s+(([0-9]+)\.([0-9]+)\.[0-9]+)");
                 if (m.Success) break;
             }
 
