@@ -46,6 +46,7 @@ namespace SOLNOTEC.Support {
 			Succeeded = false;
 			NoAnswerReason = "not linked";
 			for (var i = 0; i < tries && !Succeeded && client != null; i++) {
+				body = null;
 				Answered = false;
 				Status = 0;
 				try {

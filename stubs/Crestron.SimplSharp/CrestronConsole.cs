@@ -13,9 +13,9 @@ namespace Crestron.SimplSharp {
 		/// setting, and for any other command, the console can't be read: false and an empty response.
 		/// </summary>
 		public static bool SendControlSystemCommand(string command, ref string response) {
-			var version = Environment.GetEnvironmentVariable(versionSetting);
-			response = command == "Version" && version != null ? version : string.Empty;
-			return command == "Version" && version != null;
+			var version = command == "Version" ? Environment.GetEnvironmentVariable(versionSetting) : null;
+			response = version ?? string.Empty;
+			return version != null;
 		}
 	}
 }
