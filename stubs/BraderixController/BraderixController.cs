@@ -60,13 +60,17 @@ namespace SOLNOTEC.Stubs {
 				} catch (Exception) {
 					return;
 				}
-				using (var response = context.Response) {
-					context.Request.InputStream.CopyTo(Stream.Null);
-					var body = answer(context.Request);
-					response.StatusCode = body == null ? 404 : 200;
-					var bytes = Encoding.UTF8.GetBytes(body ?? "not found");
-					response.OutputStream.Write(bytes, 0, bytes.Length);
-				}
+				var response = context.Response;
+				context.Request.InputStream.CopyTo(Stream.Null);
+				var body = answer(context.Request);
+				response.StatusCode = body == null ? 404 : 200;
+				var bytes = Encoding.UTF8.GetBytes(body ?? "not found");
+				// With the length known the answer goes out in one piece. Close keeps the connection
+				// for the client's next request; Dispose would drop it unannounced, and that next
+				// request would now and then fail.
+				response.ContentLength64 = bytes.Length;
+				response.OutputStream.Write(bytes, 0, bytes.Length);
+				response.Close();
 			}
 		}
 		
