@@ -3,7 +3,7 @@ using Crestron.SimplSharp;
 using System.Net.Http;
 using SOLNOTEC.Support;
 using System.Reflection;
-using SimplSharpNewtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace SOLNOTEC.License
 {
