@@ -158,7 +158,7 @@ namespace SOLNOTEC.Devices
         {
             if (onConsole != null) onConsole($"BRADERIX/Show/soliid(red={red}, green={green}, blue={blue})");
             // Each channel is clamped here, so out-of-range input such as 300 is sent as 255.
-            return new BraderixShow(string.Empty, typeCustom, $"{fixDord(red)},{fixDord(green)},{fixDord(blue)}", "r", 0, 0, 0, 0);                                            
+            return new BraderixShow(string.Empty, typeCustom, $"{clampByte(red)},{clampByte(green)},{clampByte(blue)}", "r", 0, 0, 0, 0);                                            
         }
 
         public static BraderixShow off()
@@ -182,7 +182,7 @@ namespace SOLNOTEC.Devices
             foreach (string s in split) {
                 int t;
                 if (int.TryParse(s.Trim(), out t)) {
-                    list.Add(fixDord(t));
+                    list.Add(clampByte(t));
                 }
             }
             // Trailing values of an incomplete triple are discarded so that Show_NumColors matches
@@ -203,7 +203,7 @@ namespace SOLNOTEC.Devices
         /// <summary>
         /// Clamps to the byte range: -5 becomes 0 and 300 becomes 255.
         /// </summary>
-        private static int fixDord(int value)
+        private static int clampByte(int value)
         {
             return Math.Max(0, Math.Min(255, value));
         }
@@ -240,7 +240,7 @@ namespace SOLNOTEC.Devices
                 new KeyValuePair<string, string>("Show_Other", Other.ToString()),
                 new KeyValuePair<string, string>("Show_Pause", Pause.ToString())
             };
-            return string.Join("&", output.Select(i => i).Select(i => $"{i.Key}={i.Value}").ToArray());
+            return string.Join("&", output.Select(i => $"{i.Key}={i.Value}").ToArray());
         }
     }
 }
