@@ -53,8 +53,8 @@ namespace SOLNOTEC.Devices
         }
 
         /// <summary>
-        /// Starts as a solid white so that kludge in the constructor always has a first triple to
-        /// read.
+        /// Starts as a solid white so that colorFromShow in the constructor always has a first triple
+        /// to read.
         /// </summary>
         private BraderixShow _Show = BraderixShow.solid(255, 255, 255);
         public BraderixShow Show
@@ -98,7 +98,7 @@ namespace SOLNOTEC.Devices
             isAvailable = true;        // Well. Whatever that means. We're always available.
             isInitialized = true;       // Always initialized.
 
-            kludge();
+            colorFromShow();
         }
 
         public override string ToString()
@@ -141,9 +141,9 @@ namespace SOLNOTEC.Devices
         /// I. For multi-color shows only the first triple is used. Black skips the conversion, so
         /// H/S keep their previous values.
         /// </summary>
-        private void kludge()
+        private void colorFromShow()
         {
-            if (onConsole != null) onConsole($"BRADERIX/Zone/kludge for {ID} to '{Show.Name}'");
+            if (onConsole != null) onConsole($"BRADERIX/Zone/colorFromShow for {ID} to '{Show.Name}'");
             double master = I;
             R = (short)Show.Colors[0];
             G = (short)Show.Colors[1];
@@ -276,26 +276,25 @@ namespace SOLNOTEC.Devices
 
         /// <summary>
         /// Replaces the show, refreshes H/S from its first color and turns on at the last level.
-        /// maybe is passed through from Owner.SetShow.
+        /// answered is passed through from Owner.SetShow.
         /// </summary>
-        internal bool setOn(BraderixShow show, out bool maybe)
+        internal bool setOn(BraderixShow show, out bool answered)
         {
             if (onConsole != null) onConsole($"BRADERIX/Zone/setOn for {ID} to '{show.Name}'");
 
             Show = show;
-            kludge();
-            return setOn(_level, out maybe);
+            colorFromShow();
+            return setOn(_level, out answered);
         }
 
         private bool setOn(double level)
         {
             if (onConsole != null) onConsole($"BRADERIX/Zone/setOn for {ID} to {level}");
 
-            bool maybe;
-            return setOn(level, out maybe);
+            return setOn(level, out _);
         }
 
-        private bool setOn(double level, out bool maybe)
+        private bool setOn(double level, out bool answered)
         {
             if (onConsole != null) onConsole($"BRADERIX/Zone/setOn for {ID} to {level}");
 
@@ -305,7 +304,7 @@ namespace SOLNOTEC.Devices
             I = _level;
             // Matches what updateDetails later compares against typeOff.
             Pattern = Show.Type;
-            return Owner.SetShow(Show, Zone, _level, out maybe);
+            return Owner.SetShow(Show, Zone, _level, out answered);
         }
 
         /// <summary>
@@ -324,13 +323,13 @@ namespace SOLNOTEC.Devices
 
             if (!Show.isCustom)
             {
-                SOLNOTECLightDevice cm = new SOLNOTECLightDevice() { R = (short)Show.Colors[0], G = (short)Show.Colors[1], B = (short)Show.Colors[2] };
-                SOLNOTECLightDevice.RGBtoHSV(cm);
+                SOLNOTECLightDevice firstColor = new SOLNOTECLightDevice() { R = (short)Show.Colors[0], G = (short)Show.Colors[1], B = (short)Show.Colors[2] };
+                SOLNOTECLightDevice.RGBtoHSV(firstColor);
 
-                double d = Math.Abs(h - cm.H);
-                bool b =  Math.Min(d, 1 - d) < 0.005 && Math.Abs(s - cm.S) < 0.005;
+                double d = Math.Abs(h - firstColor.H);
+                bool sameColor =  Math.Min(d, 1 - d) < 0.005 && Math.Abs(s - firstColor.S) < 0.005;
 
-                if (s < whiteBelow || b)
+                if (s < whiteBelow || sameColor)
                 {
                     T(i);
                     return;

@@ -211,11 +211,11 @@ namespace SOLNOTEC.Devices {
 					// Snapshot each device's text before the fetch. Afterwards only devices that
 					// existed before and whose text changed are collected. Zones created by this
 					// fetch are absent here and are announced by NeedsUpdateLists instead.
-					var oldById = old_list().ToDictionary(x => x, x => x.ToString());
+					var oldById = allDevices().ToDictionary(x => x, x => x.ToString());
 
 					answered = GetShow();
 
-					old.AddRange(old_list().Where(o => oldById.TryGetValue(o, out var text) && !text.Equals(o.ToString())));
+					old.AddRange(allDevices().Where(o => oldById.TryGetValue(o, out var text) && !text.Equals(o.ToString())));
 				}
 			} catch (Exception e) {
 				onException?.Invoke($"{GetType()}.GetData {Address}", e);
@@ -313,7 +313,7 @@ namespace SOLNOTEC.Devices {
 			onConsole?.Invoke($"{GetType()}.setOnline {Address} = {online}");
 			isOnline = online;
 			// Zones and patterns both follow the controller's availability.
-			foreach (var device in old_list()) {
+			foreach (var device in allDevices()) {
 				device.isAvailable = online;
 				device.Address = Address;
 			}
@@ -321,8 +321,8 @@ namespace SOLNOTEC.Devices {
 		
 		
 		// MARK: * lists of zones and presets
-		private List<SOLNOTECBaseDevice> old_list() {
-			onConsole?.Invoke($"{GetType()}.old_list");
+		private List<SOLNOTECBaseDevice> allDevices() {
+			onConsole?.Invoke($"{GetType()}.allDevices");
 			lock (listsLock) return zonesList.Cast<SOLNOTECBaseDevice>().Concat(patternsList).ToList();
 		}
 		
@@ -335,7 +335,7 @@ namespace SOLNOTEC.Devices {
 			lock (listsLock) {
 				// Each device is announced at most once, and onAdd runs after the lock is
 				// released.
-				add = old_list().Where(o => !devicesList.Contains(o)).ToList();
+				add = allDevices().Where(o => !devicesList.Contains(o)).ToList();
 				devicesList.AddRange(add);
 			}
 			
@@ -355,20 +355,19 @@ namespace SOLNOTEC.Devices {
 		// MARK: * act on Braderix TV
 		internal bool SetShow(BraderixShow show, int zone, double level) {
 			onConsole?.Invoke($"{GetType()}.SetShow {Address} zone={zone} level={level} show={show}");
-			var needsClean = false;
-			return SetShow(show, zone, level, out needsClean);
+			return SetShow(show, zone, level, out _);
 		}
-		internal bool SetShow(BraderixShow show, int zone, double level, out bool needsClean) {
+		internal bool SetShow(BraderixShow show, int zone, double level, out bool answered) {
 			onConsole?.Invoke($"{GetType()}.SetShow {Address} zone={zone} level={level} show={show}");
 
-			needsClean = false;
+			answered = false;
 			var conn = connection;
 			if (conn == null || stopping) return false;
 			
 			var url = show.query(zone, level);
 			var response = conn.getString("/command/change?command1=" + url, 1);
 			// True whenever the controller answered, even with an error status.
-			needsClean = conn.Answered;
+			answered = conn.Answered;
 			onConsole?.Invoke($"{GetType()}.SetShow {Address} url={url} {(conn.Answered ? $"statusCode={conn.Status} response={response}" : $"noAnswer={conn.NoAnswerReason}")}");
 			
 			return conn.Succeeded;
