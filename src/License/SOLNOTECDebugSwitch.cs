@@ -45,10 +45,10 @@ namespace SOLNOTEC.License
             }
         }
 
-        private Assembly _at;
+        private Assembly _assembly;
         private string _module;
         private bool _start;
-        private SOLNOTECFileFlag _atClear;
+        private SOLNOTECFileFlag _driverClear;
         private SOLNOTECFileFlag _globalClear;
 
         private string _driverVersion = SOLNOTECLicenseOrdertal.cUnknown;
@@ -77,7 +77,7 @@ namespace SOLNOTEC.License
         /// </summary>
         public SOLNOTECDebugSwitch(Assembly assembly, string module, bool atStart)
         {
-            _at = assembly;
+            _assembly = assembly;
             _module = module;
             _start = atStart;
             isOn = atStart;
@@ -90,7 +90,7 @@ namespace SOLNOTEC.License
 
             _disposed = true;
             _alsoOnPolling?.Dispose();
-            _atClear?.Dispose();
+            _driverClear?.Dispose();
             _globalClear?.Dispose();
             Logger?.Stop();
         }
@@ -101,8 +101,8 @@ namespace SOLNOTEC.License
         /// </summary>
         public void Start()
         {
-            string driver = _at.GetName().Name;
-            driverVersion = SOLNOTECLicenseFiles.driverVersion(_at);
+            string driver = _assembly.GetName().Name;
+            driverVersion = SOLNOTECLicenseFiles.driverVersion(_assembly);
             // An empty version from the resource is shown as cUnknown.
             if (driverVersion == string.Empty) driverVersion = SOLNOTECLicenseOrdertal.cUnknown;
 
@@ -110,10 +110,10 @@ namespace SOLNOTEC.License
 
             if (_start) CrestronConsole.PrintLine($"{_module}/{driverVersion}/logging");
 
-            _atClear = new SOLNOTECFileFlag(SOLNOTECLicensePaths.cClearOn, driver);
+            _driverClear = new SOLNOTECFileFlag(SOLNOTECLicensePaths.cClearOn, driver);
             _globalClear = new SOLNOTECFileFlag(SOLNOTECLicensePaths.cClearOn, SOLNOTECLicensePaths.cClearEverything);
 
-            foreach (var flag in new SOLNOTECFileFlag[] { _atClear, _globalClear })
+            foreach (var flag in new SOLNOTECFileFlag[] { _driverClear, _globalClear })
             {
                 flag.onException = onMaybeException;
                 flag.onChanged = onFlagChanged;
@@ -170,7 +170,7 @@ namespace SOLNOTEC.License
 
             lock (_lock)
             {
-                onNow = (_start || _alsoOnMaybe || (_atClear?.isSet ?? false) || (_globalClear?.isSet ?? false));
+                onNow = (_start || _alsoOnMaybe || (_driverClear?.isSet ?? false) || (_globalClear?.isSet ?? false));
 
                 // Returns inside the lock when nothing changed, so onChanged fires only on real
                 // transitions.
